@@ -297,14 +297,14 @@ namespace SharpFELib
                 processedCoupleNodes.Clear();
 
                 // The order matters: later checks rely on indexes that earlier ones build, and the
-                // loop stops at the first status of Error or higher.
+                // loop stops at the first status of HasError or higher.
                 foreach (var checkFunc in checkFunctions)
                 {
                     Msg("");
                     Msg(checkFunc.Desc());
                     status = MaxStatus(status, checkFunc.Check());
 
-                    if (status >= SystemStatus.Error)
+                    if (status >= SystemStatus.HasError)
                         return;
                 }
 
@@ -324,16 +324,46 @@ namespace SharpFELib
                 Msg(string.Format(Properties.SystemCheck.SystemInfoNodes, usedNodes.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoMaterials, materialList.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoProfiles, profileList.Count));
-                Msg(string.Format(Properties.SystemCheck.SystemInfoElements, elementList.Count));
+                Msg(string.Format(Properties.SystemCheck.SystemInfoElements, elementList.Count(e => e is Element1D), elementList.Count(e => e is Element2D)));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoBearings, bearingList.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoCouplings, couplingList.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoLoadcases, loadcaseList.Count));
-                Msg(string.Format(Properties.SystemCheck.SystemInfoLoads, loadList.Count));
+                Msg(string.Format(Properties.SystemCheck.SystemInfoLoads, loadList.Count(l => l.LType == LoadType.NodeLoad), loadList.Count(l => l.LType != LoadType.NodeLoad)));
             }
             catch (Exception e)
             {
                 // Any exception leaves the system needing a new check.
                 status = SystemStatus.NeedCheck;
+            }
+        }
+
+        /// <summary>
+        /// Legt die Berechnungselemente fest, die beim Prüfen des Systems den Elementtypen zugeordnet werden
+        /// </summary>
+        protected virtual void InitAvailableCalcElements()
+        {
+            try
+            {
+                calcElements.Clear();
+
+                Type[] types = new Type[]
+                {
+                    typeof(CalcElement_Truss2d), typeof(CalcElement_Beam2D), typeof(CalcElement_Frame2D),
+                    typeof(CalcElement_Truss3d), typeof(CalcElement_Frame3D), typeof(CalcElement_Spring_TzRxRyD),
+                    typeof(CalcElement_3Node_Plate2D), typeof(CalcElement_4Node_KirchhoffPlate2D),
+                    typeof(CalcElement_4Node_KirchhoffPlate3D), typeof(CalcElement_4Node_MindlinPlate2D),
+                    typeof(CalcElement_4Node_Plate2D)
+                };
+
+                // Each type is registered under the name its ElementType() returns.
+                foreach (Type type in types)
+                {
+                    BaseCalcElement calcElement = Activator.CreateInstance(type, new object[] { this, null }) as BaseCalcElement;
+                    calcElements.Add(calcElement.ElementType(), type);
+                }
+            }
+            catch (Exception e)
+            {
             }
         }
 

@@ -15,6 +15,20 @@ namespace SharpFELib
         /// </summary>
         public partial class CalcElement_4Node_Plate2D : Base2D_4Node_CalcElement
         {
+            public CalcElement_4Node_Plate2D(FESystem feSystem, BaseElement ele) : base(feSystem, ele)
+            {
+            }
+
+            public override string ElementType()
+            {
+                return ("4Plane2D");
+            }
+
+            public override DGOF DGOFType()
+            {
+                return (DGOF.DGOF2_TxTy);
+            }
+
             public override Vector<double> Fe(double Tx, double Ty, double Tz, double Rx, double Ry, double Rz,
                 Boolean isSelfWeight = false)
             {

@@ -509,7 +509,7 @@ namespace SharpFELib
 						if (!fe.loadcaseIndex.ContainsKey(mat.Id))
 							fe.loadcaseIndex.Add(mat.Id, fe.loadcaseList.IndexOf(mat));
 						else {
-							fe.Msg(String.Format(Properties.SystemCheck.DuplicateMaterial, mat.Id));
+							fe.Msg(String.Format(Properties.SystemCheck.DuplicateLoadcaseID, mat.Id));
 							return SystemStatus.HasError;
 						}
 					}

@@ -497,6 +497,27 @@ namespace SharpFELib
             {
                 return "4MindlinPlate2D";
             }
+
+            public override DGOF DGOFType()
+            {
+                return DGOF.DGOF3_TzRxRy;
+            }
+
+            override public Vector<double> Fe(double Tx, double Ty, double Tz, double Rx, double Ry, double Rz, bool isSelfWeight = false)
+            {
+                try
+                {
+                    // Same twelve entries as the Kirchhoff plate over the same four nodes: Tz
+                    // spread with the bilinear shape functions, no load on the rotations.
+                    CalcElement_4Node_KirchhoffPlate2D kirchhoff = new CalcElement_4Node_KirchhoffPlate2D(fe, ele);
+                    kirchhoff.SetInternalVars();
+                    return kirchhoff.Fe(Tx, Ty, Tz, Rx, Ry, Rz, isSelfWeight);
+                }
+                catch (Exception)
+                {
+                    return DenseVector.Create(3 * 4, 0);
+                }
+            }
         }
     }
 }

@@ -1277,6 +1277,73 @@ namespace SharpFELib
             // chosen plane.
             return Vector<double>.Build.Dense(new double[] { node.X, node.Y, zValue });
         }
+
+        /// <summary>Abstand zweier Knoten im Raum</summary>
+        protected double distance(Node n1, Node n2)
+        {
+            return (N2v(n2) - N2v(n1)).L2Norm();
+        }
+
+        /// <summary>Abstand zweier Knoten in der XY-Ebene</summary>
+        protected double distance2D(Node n1, Node n2)
+        {
+            return (N2v(n2, 0) - N2v(n1, 0)).L2Norm();
+        }
+
+        /// <summary>Neuer Knoten in der Mitte zwischen zwei Knoten</summary>
+        protected Node midpoint(Node n1, Node n2)
+        {
+            return new Node(this, (n1.X + n2.X) / 2.0, (n1.Y + n2.Y) / 2.0, (n1.Z + n2.Z) / 2.0);
+        }
+
+        /// <summary>Prüft, ob zwei Punkte näher als die Toleranz beieinander liegen</summary>
+        protected bool comparePoint(Node n1, Node n2, double tolerance)
+        {
+            return distance(n1, n2) < tolerance;
+        }
+
+        /// <summary>Fläche des Dreiecks dreier Punkte, ohne Vorzeichen</summary>
+        protected double triangleArea(Vector<double> a, Vector<double> b, Vector<double> c)
+        {
+            Vector<double> u = b - a;
+            Vector<double> v = c - a;
+            Vector<double> cross = Vector<double>.Build.Dense(new double[] { u[1] * v[2] - u[2] * v[1], u[2] * v[0] - u[0] * v[2], u[0] * v[1] - u[1] * v[0] });
+
+            return 0.5 * cross.L2Norm();
+        }
+
+        /// <summary>Ermittelt für eine Elementkante auf der Lastlinie die beiden Enden des Abschnitts, auf dem sich Kante und Last überdecken</summary>
+        /// <param name="start">Anfangsknoten der Kante</param>
+        /// <param name="end">Endknoten der Kante</param>
+        /// <param name="loadStart">Anfangspunkt der Last</param>
+        /// <param name="loadEnd">Endpunkt der Last</param>
+        /// <param name="n1">Referenz auf das erste Ende des Abschnitts</param>
+        /// <param name="n2">Referenz auf das zweite Ende des Abschnitts</param>
+        protected void getBorderPoints(Node start, Node end, Node loadStart, Node loadEnd, ref Node n1, ref Node n2)
+        {
+            // The four points lie on one line, so they are ordered by their position along the
+            // edge; the two inner ones bound the stretch that edge and load share.
+            Vector<double> dir = N2v(end) - N2v(start);
+            List<Node> points = new List<Node> { start, end, loadStart, loadEnd };
+            points.Sort((p1, p2) => ((N2v(p1) - N2v(start)) * dir).CompareTo((N2v(p2) - N2v(start)) * dir));
+
+            n1 = points[1];
+            n2 = points[2];
+        }
+
+        /// <summary>Ordnet Zeilen und Spalten einer Matrix neu: Eintrag i,j wird zum bisherigen Eintrag order[i],order[j]</summary>
+        protected void ReorderMatrix(ref Matrix<double> matrix, int[] order)
+        {
+            Matrix<double> source = matrix;
+            matrix = Matrix<double>.Build.Dense(order.Length, order.Length, (i, j) => source[order[i], order[j]]);
+        }
+
+        /// <summary>Multipliziert Eintrag i,j einer Matrix mit sign[i]*sign[j]</summary>
+        protected void SetMatrixSign(ref Matrix<double> matrix, int[] sign)
+        {
+            Matrix<double> source = matrix;
+            matrix = Matrix<double>.Build.Dense(sign.Length, sign.Length, (i, j) => source[i, j] * sign[i] * sign[j]);
+        }
         #endregion
 
         #region Knoten erstellen

@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using SharpFELib;
+using Xunit;
+
+namespace SharpFELib.Tests
+{
+    public class CheckTests
+    {
+        /// <summary>Two nodes 2 apart on x, one Truss2D bar, the first node held, Fx = 10 on the second.</summary>
+        private static FESystem TrussModel(List<string> messages)
+        {
+            FESystem fe = new FESystem();
+            fe.SetMsgFunction(messages.Add);
+            int n1 = fe.AddNode(0, 0, 0);
+            int n2 = fe.AddNode(2, 0, 0);
+            int mat = fe.AddMaterial("steel", 2e8, 0.3, 78.5, 1.2e-5);
+            int prof = fe.AddProfile("bar", 0.01, 1e-4, 0, 0);
+            fe.AddElement1D("Truss2D", n1, n2, mat, prof);
+            fe.AddBearing(n1, false, false, false, false, false, false);
+            int lc = fe.AddLoadCase("lc");
+            fe.AddLoad(lc, LoadType.NodeLoad, n2, n2, 10, 0, 0, 0, 0, 0);
+            return fe;
+        }
+
+        [Fact]
+        public void CheckOfAValidModelIsOkAndNumbersItsDofs()
+        {
+            List<string> messages = new List<string>();
+            FESystem fe = TrussModel(messages);
+
+            fe.Check();
+
+            Assert.Equal(SystemStatus.Ok, fe.Status);
+            Assert.Equal(FESystem.DGOF.DGOF2_TxTy, fe.DgofType);
+            Assert.Equal(2, fe.DgofPerNode);
+            Assert.Equal(2, fe.GlobalDgof);
+            Assert.Equal(4, fe.TotalDgof);
+            Assert.Equal(new List<int> { -1, -1 }, fe.NodeList[0].DgofList);
+            Assert.Equal(new List<int> { 1, 2 }, fe.NodeList[1].DgofList);
+            Assert.Contains("The input was checked and no error found.", messages);
+            Assert.Contains("Nodes:  2", messages);
+            Assert.Contains("1D Elements: 1  2D Elements:  0", messages);
+            Assert.Contains("NodeLoads: 1   Element Loads:  0", messages);
+        }
+
+        [Theory]
+        [InlineData("no nodes", "Node list is empty")]
+        [InlineData("unknown type", "Unknown Element")]
+        [InlineData("duplicate node", "Node 1 already defined")]
+        [InlineData("two layouts", "Coord count does not match with DGOF size in Node {0}")]
+        [InlineData("far coupling", "Coupling Nodes 2 & 3  are invalid or in wrong distance")]
+        [InlineData("duplicate load case", "Loadcase id 1 already defined")]
+        public void CheckReportsModelErrors(string fault, string message)
+        {
+            List<string> messages = new List<string>();
+            FESystem fe = TrussModel(messages);
+
+            switch (fault)
+            {
+                case "no nodes":
+                    fe.NodeList.Clear();
+                    break;
+                case "unknown type":
+                    fe.ElementList[0].ElementType = "Truss9D";
+                    break;
+                case "duplicate node":
+                    fe.AddNode(1, 5, 5, 0);
+                    break;
+                case "two layouts":
+                    int n3 = fe.AddNode(4, 0, 0);
+                    fe.AddElement1D("Frame2D", 2, n3, 1, 1);
+                    break;
+                case "far coupling":
+                    int n4 = fe.AddNode(2, 0.01, 0);
+                    fe.AddElement1D("Truss2D", 1, n4, 1, 1);
+                    fe.AddCoupling(2, n4, true, true, false, false, false, false);
+                    break;
+                case "duplicate load case":
+                    fe.AddLoadCase(1, "again");
+                    break;
+            }
+
+            fe.Check();
+
+            Assert.Equal(SystemStatus.HasError, fe.Status);
+            Assert.Contains(message, messages);
+        }
+
+        [Fact]
+        public void CoupledCoincidentNodesShareTheirCoupledDofs()
+        {
+            List<string> messages = new List<string>();
+            FESystem fe = TrussModel(messages);
+            // A second bar ends at a new node on top of node 2, coupled to it in x only.
+            int n3 = fe.AddNode(2, 0, 0);
+            int n4 = fe.AddNode(4, 0, 0);
+            fe.AddElement1D("Truss2D", n3, n4, 1, 1);
+            fe.AddBearing(n4, true, false, true, true, true, true);
+            fe.AddCoupling(2, n3, true, false, false, false, false, false);
+
+            fe.Check();
+
+            Assert.Equal(SystemStatus.Ok, fe.Status);
+            Assert.Equal(new List<int> { 1, 2 }, fe.NodeList[1].DgofList);
+            Assert.Equal(new List<int> { 1, 3 }, fe.NodeList[2].DgofList);
+            Assert.Equal(new List<int> { 4, -1 }, fe.NodeList[3].DgofList);
+            Assert.Equal(4, fe.GlobalDgof);
+            Assert.Equal(8, fe.TotalDgof);
+        }
+
+        [Fact]
+        public void TryAddNodeReusesNodesWithinToleranceAndTryAddBearingUpdates()
+        {
+            FESystem fe = new FESystem();
+            int n1 = fe.TryAddNode(1, 2, 3, 0.01);
+
+            Assert.Equal(n1, fe.TryAddNode(1.005, 2, 3, 0.01));
+            Assert.NotEqual(n1, fe.TryAddNode(1.02, 2, 3, 0.01));
+            Assert.Equal(2, fe.NodeList.Count);
+
+            fe.TryAddBearing(n1, false, false, false, false, false, false);
+            fe.TryAddBearing(n1, true, false, true, true, true, true);
+
+            Assert.Single(fe.BearingList);
+            Assert.True(fe.BearingList[0].Tx);
+            Assert.False(fe.BearingList[0].Ty);
+        }
+    }
+}
