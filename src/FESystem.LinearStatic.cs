@@ -7,6 +7,222 @@ namespace SharpFELib
 
     public partial class FESystem
     {
+        /// <summary>
+        /// Berechnet das System linear-statisch: prüft es, baut die Steifigkeitsmatrizen und die
+        /// Lastvektoren jedes Lastfalls auf und löst das Gleichungssystem
+        /// </summary>
+        /// <returns>TRUE, falls die Berechnung geklappt hat</returns>
+        public bool CalcLinearStatic()
+        {
+            try
+            {
+                Check();
+
+                if (status >= SystemStatus.HasError)
+                    return false;
+
+                // Elements read G, J and the C matrices, which only Init derives.
+                foreach (Material m in materialList) m.Init();
+                foreach (Profile p in profileList) p.Init();
+
+                foreach (BaseElement ele in elementList)
+                {
+                    ele.CalcElement.Init();
+
+                    if (ele.CalcElement.LinearStaticStatus != LinearStaticStatus.OK)
+                    {
+                        Msg(Properties.Calc.LinearStatic_ElementInit_Error);
+                        return false;
+                    }
+                }
+
+                if (!CalcGlobalStiffness())
+                    return false;
+
+                foreach (LoadCase lc in loadcaseList)
+                {
+                    if (!CalcLoadVector(lc))
+                        return false;
+
+                    SolveLoadCase(lc);
+                }
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Baut die reduzierte (K) und die vollständige (K_complete) Steifigkeitsmatrix auf</summary>
+        /// <returns>TRUE, falls der Aufbau geklappt hat</returns>
+        protected bool CalcGlobalStiffness()
+        {
+            try
+            {
+                K = DenseMatrix.Create(globalDgof, globalDgof, 0);
+                K_complete = DenseMatrix.Create(totalDgof, totalDgof, 0);
+
+                foreach (BaseElement ele in elementList)
+                {
+                    BaseCalcElement c = ele.CalcElement;
+
+                    for (int i = 0; i < c.Ke.RowCount; i++)
+                    {
+                        for (int j = 0; j < c.Ke.ColumnCount; j++)
+                        {
+                            // Global numbers are 1-based and -1 marks a held DOF. Coupled DOFs
+                            // share a number, so their entries add up in one equation.
+                            if (c.DgofList[i] > 0 && c.DgofList[j] > 0)
+                                K[c.DgofList[i] - 1, c.DgofList[j] - 1] += c.Ke[i, j];
+
+                            K_complete[c.DgofListComplete[i], c.DgofListComplete[j]] += c.Ke[i, j];
+                        }
+                    }
+                }
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                Msg(Properties.Calc.LinearStatic_GlobalStiffness_Error);
+                return false;
+            }
+        }
+
+        /// <summary>Baut den reduzierten und den vollständigen Lastvektor eines Lastfalls auf</summary>
+        /// <param name="lc">Lastfall</param>
+        /// <returns>TRUE, falls der Aufbau geklappt hat</returns>
+        protected bool CalcLoadVector(LoadCase lc)
+        {
+            try
+            {
+                lc.LoadVect = DenseVector.Create(globalDgof, 0);
+                lc.LoadVect_Complete = DenseVector.Create(totalDgof, 0);
+
+                foreach (Load load in loadList)
+                {
+                    if (load.LoadCase != lc.Id) continue;
+
+                    if (load.LType == LoadType.NodeLoad)
+                    {
+                        for (int node = load.Start; node <= load.End; node++)
+                            AddNodeLoad(lc, node, load.Val1, load.Val2, load.Val3, load.Val4, load.Val5, load.Val6);
+                    }
+                    else if (load.LType == LoadType.LineLoad && load.cuts.Count > 0)
+                    {
+                        // The load is spread over the nodes that each cut through an element
+                        // names, in proportion to its length.
+                        load.nodePairList.Clear();
+
+                        foreach (LineLoadInfo info in load.cuts)
+                        {
+                            if (!info.Calc()) continue;
+
+                            foreach (NodeLoadInfo nli in info.nodeLoadInfo)
+                            {
+                                double f = nli.factor * info.length;
+                                AddNodeLoad(lc, nli.nodeNumber, f * load.Val1, f * load.Val2, f * load.Val3, f * load.Val4, f * load.Val5, f * load.Val6);
+                            }
+                        }
+                    }
+                    else if (load.LType == LoadType.SelfWeight)
+                    {
+                        // Val1..Val3 give the direction and factor of gravity.
+                        foreach (BaseElement ele in elementList)
+                        {
+                            double w = ele.CalcElement.SelfWeight();
+                            AddElementLoad(lc, ele.CalcElement, ele.CalcElement.Fe(load.Val1 * w, load.Val2 * w, load.Val3 * w, 0, 0, 0, true));
+                        }
+                    }
+                    else
+                    {
+                        for (int ele = load.Start; ele <= load.End; ele++)
+                        {
+                            BaseCalcElement c = elementList[eleIndex[ele]].CalcElement;
+                            AddElementLoad(lc, c, c.Fe(load.Val1, load.Val2, load.Val3, load.Val4, load.Val5, load.Val6));
+                        }
+                    }
+                }
+
+                return true;
+            }
+            catch (Exception e)
+            {
+                Msg(Properties.Calc.LinearStatic_LoadVector_Error);
+                return false;
+            }
+        }
+
+        /// <summary>Fügt eine Knotenlast den Lastvektoren eines Lastfalls hinzu</summary>
+        /// <param name="lc">Lastfall</param>
+        /// <param name="node">Knotennummer</param>
+        protected void AddNodeLoad(LoadCase lc, int node, double tx, double ty, double tz, double rx, double ry, double rz)
+        {
+            // Each DOF of the layout takes the component it names, in the layout's order.
+            double[] values = new double[] { tx, ty, tz, rx, ry, rz };
+            int[] components;
+
+            if (dgofType == DGOF.DGOF2_TxTy) components = new int[] { 0, 1 };
+            else if (dgofType == DGOF.DGOF2_TyRx) components = new int[] { 1, 3 };
+            else if (dgofType == DGOF.DGOF3_TxTyRx) components = new int[] { 0, 1, 3 };
+            else if (dgofType == DGOF.DGOF3_TxTyTz) components = new int[] { 0, 1, 2 };
+            else if (dgofType == DGOF.DGOF3_TzRxRy) components = new int[] { 2, 3, 4 };
+            else if (dgofType == DGOF.DGOF4_TxTyRxRy) components = new int[] { 0, 1, 3, 4 };
+            else components = new int[] { 0, 1, 2, 3, 4, 5 };
+
+            List<int> dgofList = nodeList[nodeIndex[node]].DgofList;
+            int first = usedNodes.IndexOf(node) * dgofPerNode;
+
+            for (int d = 0; d < dgofPerNode; d++)
+            {
+                if (dgofList[d] > 0) lc.LoadVect[dgofList[d] - 1] += values[components[d]];
+                lc.LoadVect_Complete[first + d] += values[components[d]];
+            }
+        }
+
+        /// <summary>Fügt den Lastvektor eines Elements den Lastvektoren eines Lastfalls hinzu</summary>
+        /// <param name="lc">Lastfall</param>
+        /// <param name="c">Berechnungselement</param>
+        /// <param name="fe">Lastvektor des Elements</param>
+        protected void AddElementLoad(LoadCase lc, BaseCalcElement c, Vector<double> fe)
+        {
+            // Entries past the element's DOF count are not used.
+            for (int i = 0; i < Math.Min(fe.Count, c.DgofList.Count); i++)
+            {
+                if (c.DgofList[i] > 0) lc.LoadVect[c.DgofList[i] - 1] += fe[i];
+                lc.LoadVect_Complete[c.DgofListComplete[i]] += fe[i];
+            }
+        }
+
+        /// <summary>Löst das Gleichungssystem eines Lastfalls und legt Verschiebungen, Lagerkräfte und Ergebnismatrix ab</summary>
+        /// <param name="lc">Lastfall</param>
+        protected void SolveLoadCase(LoadCase lc)
+        {
+            lc.ResultVect = K.Solve(lc.LoadVect);
+            lc.ResultVect_Complete = DenseVector.Create(totalDgof, 0);
+            lc.ResultMatrix = DenseMatrix.Create(usedNodes.Count, dgofPerNode, 0);
+
+            // One row per used node, one column per DOF of the layout; held DOFs stay 0.
+            for (int n = 0; n < usedNodes.Count; n++)
+            {
+                List<int> dgofList = nodeList[nodeIndex[usedNodes[n]]].DgofList;
+
+                for (int d = 0; d < dgofPerNode; d++)
+                {
+                    if (dgofList[d] <= 0) continue;
+
+                    lc.ResultVect_Complete[n * dgofPerNode + d] = lc.ResultVect[dgofList[d] - 1];
+                    lc.ResultMatrix[n, d] = lc.ResultVect[dgofList[d] - 1];
+                }
+            }
+
+            // The support forces: about 0 at free DOFs, so they balance the loads.
+            lc.Forces = K_complete * lc.ResultVect_Complete - lc.LoadVect_Complete;
+            lc.FillResults();
+        }
+
         public partial class CalcElement_4Node_KirchhoffPlate2D : Base2D_4Node_CalcElement
         {
             public override void Init()

@@ -6,39 +6,24 @@ namespace SharpFELib.Tests
 {
     public class CheckTests
     {
-        /// <summary>Two nodes 2 apart on x, one Truss2D bar, the first node held, Fx = 10 on the second.</summary>
-        private static FESystem TrussModel(List<string> messages)
-        {
-            FESystem fe = new FESystem();
-            fe.SetMsgFunction(messages.Add);
-            int n1 = fe.AddNode(0, 0, 0);
-            int n2 = fe.AddNode(2, 0, 0);
-            int mat = fe.AddMaterial("steel", 2e8, 0.3, 78.5, 1.2e-5);
-            int prof = fe.AddProfile("bar", 0.01, 1e-4, 0, 0);
-            fe.AddElement1D("Truss2D", n1, n2, mat, prof);
-            fe.AddBearing(n1, false, false, false, false, false, false);
-            int lc = fe.AddLoadCase("lc");
-            fe.AddLoad(lc, LoadType.NodeLoad, n2, n2, 10, 0, 0, 0, 0, 0);
-            return fe;
-        }
-
         [Fact]
         public void CheckOfAValidModelIsOkAndNumbersItsDofs()
         {
             List<string> messages = new List<string>();
-            FESystem fe = TrussModel(messages);
+            FESystem fe = Models.TrussBar(messages);
 
             fe.Check();
 
             Assert.Equal(SystemStatus.Ok, fe.Status);
             Assert.Equal(FESystem.DGOF.DGOF2_TxTy, fe.DgofType);
             Assert.Equal(2, fe.DgofPerNode);
-            Assert.Equal(2, fe.GlobalDgof);
+            Assert.Equal(1, fe.GlobalDgof);
             Assert.Equal(4, fe.TotalDgof);
             Assert.Equal(new List<int> { -1, -1 }, fe.NodeList[0].DgofList);
-            Assert.Equal(new List<int> { 1, 2 }, fe.NodeList[1].DgofList);
+            Assert.Equal(new List<int> { 1, -1 }, fe.NodeList[1].DgofList);
             Assert.Contains("The input was checked and no error found.", messages);
             Assert.Contains("Nodes:  2", messages);
+            Assert.Contains("Bearings:  2", messages);
             Assert.Contains("1D Elements: 1  2D Elements:  0", messages);
             Assert.Contains("NodeLoads: 1   Element Loads:  0", messages);
         }
@@ -53,7 +38,7 @@ namespace SharpFELib.Tests
         public void CheckReportsModelErrors(string fault, string message)
         {
             List<string> messages = new List<string>();
-            FESystem fe = TrussModel(messages);
+            FESystem fe = Models.TrussBar(messages);
 
             switch (fault)
             {
@@ -90,7 +75,7 @@ namespace SharpFELib.Tests
         public void CoupledCoincidentNodesShareTheirCoupledDofs()
         {
             List<string> messages = new List<string>();
-            FESystem fe = TrussModel(messages);
+            FESystem fe = Models.TrussBar(messages);
             // A second bar ends at a new node on top of node 2, coupled to it in x only.
             int n3 = fe.AddNode(2, 0, 0);
             int n4 = fe.AddNode(4, 0, 0);
@@ -101,10 +86,10 @@ namespace SharpFELib.Tests
             fe.Check();
 
             Assert.Equal(SystemStatus.Ok, fe.Status);
-            Assert.Equal(new List<int> { 1, 2 }, fe.NodeList[1].DgofList);
-            Assert.Equal(new List<int> { 1, 3 }, fe.NodeList[2].DgofList);
-            Assert.Equal(new List<int> { 4, -1 }, fe.NodeList[3].DgofList);
-            Assert.Equal(4, fe.GlobalDgof);
+            Assert.Equal(new List<int> { 1, -1 }, fe.NodeList[1].DgofList);
+            Assert.Equal(new List<int> { 1, 2 }, fe.NodeList[2].DgofList);
+            Assert.Equal(new List<int> { 3, -1 }, fe.NodeList[3].DgofList);
+            Assert.Equal(3, fe.GlobalDgof);
             Assert.Equal(8, fe.TotalDgof);
         }
 
