@@ -350,6 +350,96 @@ namespace SharpFELib
             /// <returns></returns>
             public abstract Vector<Double> Fe(Double Tx, Double Ty, Double Tz, Double Rx, Double Ry, Double Rz,Boolean isSelfWeight=false);
 
+            /// <summary>
+            /// Steifigkeit eines Vierknotenelements in seiner Ebene, Gauss-Integration 2x2
+            /// </summary>
+            /// <param name="xCoords">x-Koordinaten der vier Knoten</param>
+            /// <param name="yCoords">y-Koordinaten der vier Knoten</param>
+            /// <param name="C">Materialmatrix</param>
+            /// <returns>8x8-Steifigkeitsmatrix, zwei Freiheitsgrade je Knoten</returns>
+            protected static Matrix<double> PlaneStiffness(Vector<double> xCoords, Vector<double> yCoords, Matrix<double> C)
+            {
+                int nGaussP = 2;
+                Vector<double> gp = gaussPoint[nGaussP - 1];
+                Vector<double> w = gaussWeight[nGaussP - 1];
+
+                Vector<double> gpx = DenseVector.OfVector(gp);
+                Vector<double> gpy = DenseVector.OfVector(gp);
+
+                // Eight DOFs, two per node, laid out as node*2 + component.
+                Matrix<double> Ke = DenseMatrix.Create(8, 8, 0);
+
+                for (int i = 0 ; i < nGaussP ; ++i)
+                {
+                    for (int j = 0 ; j < nGaussP ; ++j)
+                    {
+                        //xi = gpx[i]
+                        //eta = gpy[j]
+                        Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
+
+                        dN[0, 0] = -(1 - gpy[j]) / 4;
+                        dN[0, 1] = (1 - gpy[j]) / 4;
+                        dN[0, 2] = (1 + gpy[j]) / 4;
+                        dN[0, 3] = -(1 + gpy[j]) / 4;
+
+                        dN[1, 0] = -(1 - gpx[i]) / 4;
+                        dN[1, 1] = -(1 + gpx[i]) / 4;
+                        dN[1, 2] = (1 + gpx[i]) / 4;
+                        dN[1, 3] = (1 - gpx[i]) / 4;
+
+                        Matrix<double> J = DenseMatrix.Create(2, 2, 0);
+
+                        J[0, 0] = dN.Row(0) * xCoords;
+                        J[0, 1] = dN.Row(0) * yCoords;
+
+                        J[1, 0] = dN.Row(1) * xCoords;
+                        J[1, 1] = dN.Row(1) * yCoords;
+
+                        double detJ = J.Determinant();
+
+                        // J.Inverse on a singular Jacobian (degenerate element) does not
+                        // necessarily throw; the resulting non-finite values pass into the stiffness.
+                        Matrix<double> J1 = J.Inverse();
+
+                        Matrix<double> dNx = J1 * dN;
+
+                        for (int ii = 0 ; ii < 4 ; ++ii)
+                        {
+                            for (int jj = 0 ; jj < 4 ; ++jj)
+                            {
+                                Matrix<double> B1 = DenseMatrix.Create(3, 2, 0);
+                                Matrix<double> B2 = DenseMatrix.Create(3, 2, 0);
+
+                                B1[0, 0] = dNx[0, ii];
+                                B1[0, 1] = 0;
+                                B1[1, 0] = 0;
+                                B1[1, 1] = dNx[1, ii];
+                                B1[2, 0] = dNx[1, ii];
+                                B1[2, 1] = dNx[0, ii];
+
+                                B2[0, 0] = dNx[0, jj];
+                                B2[0, 1] = 0;
+                                B2[1, 0] = 0;
+                                B2[1, 1] = dNx[1, jj];
+                                B2[2, 0] = dNx[1, jj];
+                                B2[2, 1] = dNx[0, jj];
+
+                                // In-plane strain-displacement blocks, so the stiffness couples
+                                // only the two in-plane components per node.
+                                Matrix<double> vvv = B1.Transpose() * C * B2 * detJ * w[i] * w[j];
+
+                                Ke[ii * 2 + 0, jj * 2 + 0] = Ke[ii * 2 + 0, jj * 2 + 0] + vvv[0, 0];
+                                Ke[ii * 2 + 0, jj * 2 + 1] = Ke[ii * 2 + 0, jj * 2 + 1] + vvv[0, 1];
+                                Ke[ii * 2 + 1, jj * 2 + 0] = Ke[ii * 2 + 1, jj * 2 + 0] + vvv[1, 0];
+                                Ke[ii * 2 + 1, jj * 2 + 1] = Ke[ii * 2 + 1, jj * 2 + 1] + vvv[1, 1];
+                            }
+                        }
+                    }
+                }
+
+                return Ke;
+            }
+
         }
 
 
@@ -601,7 +691,7 @@ namespace SharpFELib
                         czy = 0;
 
                         cxz = -cxx * czx / d;
-                        cyz = cyx * czx / d;
+                        cyz = -cyx * czx / d;
                         czz = d;
                     }
                 }

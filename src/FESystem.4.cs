@@ -29,6 +29,22 @@ namespace SharpFELib
                 return (DGOF.DGOF2_TxTy);
             }
 
+            public override void Init()
+            {
+                base.Init();
+                try
+                {
+                    // Plane stress, scaled by the thickness.
+                    _Ke = PlaneStiffness(xCoords, yCoords, mat.C_plane_stress_2d * prof.Width);
+                    linearStaticStatus = LinearStaticStatus.OK;
+                }
+                catch (Exception x)
+                {
+                    linearStaticStatus = LinearStaticStatus.Error;
+                    fe.Msg(string.Format(Properties.Calc.LinearStatic_ElementInit_Exeption, x.Message));
+                }
+            }
+
             public override Vector<double> Fe(double Tx, double Ty, double Tz, double Rx, double Ry, double Rz,
                 Boolean isSelfWeight = false)
             {
@@ -511,21 +527,20 @@ namespace SharpFELib
             {
                 try
                 {
-                    // The moment entries 3..5 and 9..11 all take Ty, with the same half-length
-                    // formula as Frame2D.
+                    // The end moments use the same half-length formula as Frame2D: torsion (3, 9)
+                    // takes none, 4 and 10 take Tz's with the signs of the Iy terms of _Ke_Local,
+                    // 5 and 11 take Ty's.
                     var L = length / 2.0; //Eleman boyunun yarısı
                     var vecFe = DenseVector.Create(12, 0);
                     vecFe[0] = Tx * L;
                     vecFe[1] = Ty * L;
                     vecFe[2] = Tz * L;
-                    vecFe[3] = Ty * Math.Pow(L, 2) / 3;
-                    vecFe[4] = Ty * Math.Pow(L, 2) / 3;
+                    vecFe[4] = -Tz * Math.Pow(L, 2) / 3;
                     vecFe[5] = Ty * Math.Pow(L, 2) / 3;
                     vecFe[6] = Tx * L;
                     vecFe[7] = Ty * L;
                     vecFe[8] = Tz * L;
-                    vecFe[9] = -Ty * Math.Pow(L, 2) / 3;
-                    vecFe[10] = -Ty * Math.Pow(L, 2) / 3;
+                    vecFe[10] = Tz * Math.Pow(L, 2) / 3;
                     vecFe[11] = -Ty * Math.Pow(L, 2) / 3;
 
                     if (isSelfWeight) return vecFe;
@@ -593,12 +608,13 @@ namespace SharpFELib
             {
                 try
                 {
+                    // Each node takes half the length times the load per metre.
+                    var L = length / 2.0;
                     var vecFe = DenseVector.Create(4, 0);
-                    // The loads are applied at the nodes in full, with no scaling by length.
-                    vecFe[0] = Tx;
-                    vecFe[1] = Ty;
-                    vecFe[2] = Tx;
-                    vecFe[3] = Ty;
+                    vecFe[0] = Tx * L;
+                    vecFe[1] = Ty * L;
+                    vecFe[2] = Tx * L;
+                    vecFe[3] = Ty * L;
                     return vecFe;
                 }
                 catch (Exception x)
@@ -695,7 +711,9 @@ namespace SharpFELib
                     vecFe[5] = -Ty * L * L / 3.0;
 
                     if (isSelfWeight) return vecFe;
-                    return _TeT * vecFe;
+                    // _Te maps only the four bending entries, and its transverse axis (m, -l) points
+                    // against the load's local y, so the local vector holds those entries negated.
+                    return _TeT * DenseVector.OfArray(new double[] { -vecFe[1], -vecFe[2], -vecFe[4], -vecFe[5] });
                 }
                 catch (Exception x)
                 {
@@ -731,7 +749,6 @@ namespace SharpFELib
                     var width = prof.Width;
                     var E = mat.ElasticModulus;
 
-                    // The deltas and cosines here are computed but never placed in _Te.
                     var DeltaX = node2.X - node1.X;
                     var DeltaY = node2.Y - node1.Y;
                     var DeltaZ = node2.Z - node1.Z;
@@ -747,8 +764,15 @@ namespace SharpFELib
                     _Ke[1, 0] = -1.0;
                     _Ke *= E * width / length;
 
-                    // _Te stays all zero, so _Ke comes out as a zero 4 x 4 matrix.
-                    _Te = DenseMatrix.Create(2, 4, 0);
+                    // Each row projects the global (x, y, z) displacements of its node onto the
+                    // member axis.
+                    _Te = DenseMatrix.Create(2, 6, 0);
+                    _Te[0, 0] = alfa;
+                    _Te[0, 1] = beta;
+                    _Te[0, 2] = gama;
+                    _Te[1, 3] = alfa;
+                    _Te[1, 4] = beta;
+                    _Te[1, 5] = gama;
                     _TeT = _Te.Transpose();
 
                     _Ke = _TeT * _Ke * _Te;
@@ -766,7 +790,15 @@ namespace SharpFELib
             {
                 try
                 {
+                    // As in Truss2D, each node takes half the length times the load per metre.
+                    var L = length / 2.0;
                     var vecFe = DenseVector.Create(6, 0);
+                    vecFe[0] = Tx * L;
+                    vecFe[1] = Ty * L;
+                    vecFe[2] = Tz * L;
+                    vecFe[3] = Tx * L;
+                    vecFe[4] = Ty * L;
+                    vecFe[5] = Tz * L;
                     return vecFe;
                 }
                 catch (Exception x)

@@ -538,90 +538,20 @@ namespace SharpFELib
                 return "4KirchhoffPlate3D";
             }
 
+            public override DGOF DGOFType()
+            {
+                // Two in-plane DOFs per node, matching the 8x8 stiffness and the 8-entry load
+                // vector.
+                return DGOF.DGOF2_TxTy;
+            }
+
             public override void Init()
             {
                 base.Init();
 
                 try
                 {
-                    int nGaussP = 2;
-                    Vector<double> gp = gaussPoint[nGaussP - 1];
-                    Vector<double> w = gaussWeight[nGaussP - 1];
-
-                    Vector<double> gpx = DenseVector.OfVector(gp);
-                    Vector<double> gpy = DenseVector.OfVector(gp);
-
-                    // Eight DOFs, two per node, laid out as node*2 + component.
-                    _Ke = DenseMatrix.Create(8, 8, 0);
-
-                    for (int i = 0 ; i < nGaussP ; ++i)
-                    {
-                        for (int j = 0 ; j < nGaussP ; ++j)
-                        {
-                            //xi = gpx[i]
-                            //eta = gpy[j]
-                            Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
-
-                            dN[0, 0] = -(1 - gpy[j]) / 4;
-                            dN[0, 1] = (1 - gpy[j]) / 4;
-                            dN[0, 2] = (1 + gpy[j]) / 4;
-                            dN[0, 3] = -(1 + gpy[j]) / 4;
-
-                            dN[1, 0] = -(1 - gpx[i]) / 4;
-                            dN[1, 1] = -(1 + gpx[i]) / 4;
-                            dN[1, 2] = (1 + gpx[i]) / 4;
-                            dN[1, 3] = (1 - gpx[i]) / 4;
-
-                            Matrix<double> J = DenseMatrix.Create(2, 2, 0);
-
-                            J[0, 0] = dN.Row(0) * xCoords;
-                            J[0, 1] = dN.Row(0) * yCoords;
-
-                            J[1, 0] = dN.Row(1) * xCoords;
-                            J[1, 1] = dN.Row(1) * yCoords;
-
-                            double detJ = J.Determinant();
-
-                            // J.Inverse on a singular Jacobian (degenerate element) does not
-                            // necessarily throw; the resulting non-finite values pass into _Ke.
-                            Matrix<double> J1 = J.Inverse();
-
-                            Matrix<double> dNx = J1 * dN;
-
-                            for (int ii = 0 ; ii < 4 ; ++ii)
-                            {
-                                for (int jj = 0 ; jj < 4 ; ++jj)
-                                {
-                                    Matrix<double> B1 = DenseMatrix.Create(3, 2, 0);
-                                    Matrix<double> B2 = DenseMatrix.Create(3, 2, 0);
-
-                                    B1[0, 0] = dNx[0, ii];
-                                    B1[0, 1] = 0;
-                                    B1[1, 0] = 0;
-                                    B1[1, 1] = dNx[1, ii];
-                                    B1[2, 0] = dNx[1, ii];
-                                    B1[2, 1] = dNx[0, ii];
-
-                                    B2[0, 0] = dNx[0, jj];
-                                    B2[0, 1] = 0;
-                                    B2[1, 0] = 0;
-                                    B2[1, 1] = dNx[1, jj];
-                                    B2[2, 0] = dNx[1, jj];
-                                    B2[2, 1] = dNx[0, jj];
-
-                                    // Uses the plane-strain constitutive matrix with in-plane
-                                    // strain-displacement blocks, so this element's stiffness
-                                    // couples only the two in-plane components per node.
-                                    Matrix<double> vvv = B1.Transpose() * mat.C_plane_strain_2d * B2 * detJ * w[i] * w[j];
-
-                                    _Ke[ii * 2 + 0, jj * 2 + 0] = _Ke[ii * 2 + 0, jj * 2 + 0] + vvv[0, 0];
-                                    _Ke[ii * 2 + 0, jj * 2 + 1] = _Ke[ii * 2 + 0, jj * 2 + 1] + vvv[0, 1];
-                                    _Ke[ii * 2 + 1, jj * 2 + 0] = _Ke[ii * 2 + 1, jj * 2 + 0] + vvv[1, 0];
-                                    _Ke[ii * 2 + 1, jj * 2 + 1] = _Ke[ii * 2 + 1, jj * 2 + 1] + vvv[1, 1];
-                                }
-                            }
-                        }
-                    }
+                    _Ke = PlaneStiffness(xCoords, yCoords, mat.C_plane_strain_2d);
 
                     linearStaticStatus = LinearStaticStatus.OK;
                 }
@@ -712,6 +642,84 @@ namespace SharpFELib
             public override string ElementType()
             {
                 return "4MindlinPlate2D";
+            }
+
+            public override void Init()
+            {
+                base.Init();
+
+                try
+                {
+                    // Per node w, then the rotations a and b in the order and with the signs of
+                    // the Kirchhoff plate: the slopes are -a and -b, so in a thin plate a = -dw/dx
+                    // and b = -dw/dy.
+                    _Ke = DenseMatrix.Create(12, 12, 0);
+
+                    Matrix<double> Db = mat.Get_Bending_2d(prof);
+                    Matrix<double> Ds = mat.Get_Shear_2d(prof);
+                    double[] cornerXi = new double[] { -1, 1, 1, -1 };
+                    double[] cornerEta = new double[] { -1, -1, 1, 1 };
+
+                    // Bending at 2x2 Gauss points, transverse shear at the one centre point, so
+                    // that a thin plate does not lock.
+                    foreach (int nGaussP in new int[] { 2, 1 })
+                    {
+                        Vector<double> gp = gaussPoint[nGaussP - 1];
+                        Vector<double> w = gaussWeight[nGaussP - 1];
+
+                        for (int i = 0; i < nGaussP; ++i)
+                        {
+                            for (int j = 0; j < nGaussP; ++j)
+                            {
+                                // The bilinear shape functions of the Kirchhoff plate's Fe and
+                                // their derivatives by xi = gp[i] and eta = gp[j].
+                                Vector<double> N = DenseVector.Create(4, 0);
+                                Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
+
+                                for (int k = 0; k < 4; ++k)
+                                {
+                                    N[k] = 0.25 * (1 + cornerXi[k] * gp[i]) * (1 + cornerEta[k] * gp[j]);
+                                    dN[0, k] = 0.25 * cornerXi[k] * (1 + cornerEta[k] * gp[j]);
+                                    dN[1, k] = 0.25 * cornerEta[k] * (1 + cornerXi[k] * gp[i]);
+                                }
+
+                                Matrix<double> J = dN * DenseMatrix.OfColumnVectors(xCoords, yCoords);
+                                Matrix<double> dNx = J.Inverse() * dN;
+
+                                Matrix<double> B = DenseMatrix.Create(nGaussP == 2 ? 3 : 2, 12, 0);
+
+                                for (int k = 0; k < 4; ++k)
+                                {
+                                    if (nGaussP == 2)
+                                    {
+                                        // curvatures d(-a)/dx, d(-b)/dy and their twist
+                                        B[0, k * 3 + 1] = -dNx[0, k];
+                                        B[1, k * 3 + 2] = -dNx[1, k];
+                                        B[2, k * 3 + 1] = -dNx[1, k];
+                                        B[2, k * 3 + 2] = -dNx[0, k];
+                                    }
+                                    else
+                                    {
+                                        // shear strains dw/dx + a and dw/dy + b
+                                        B[0, k * 3] = dNx[0, k];
+                                        B[1, k * 3] = dNx[1, k];
+                                        B[0, k * 3 + 1] = N[k];
+                                        B[1, k * 3 + 2] = N[k];
+                                    }
+                                }
+
+                                _Ke = _Ke + B.Transpose() * (nGaussP == 2 ? Db : Ds) * B * J.Determinant() * w[i] * w[j];
+                            }
+                        }
+                    }
+
+                    linearStaticStatus = LinearStaticStatus.OK;
+                }
+                catch (Exception e)
+                {
+                    linearStaticStatus = LinearStaticStatus.Error;
+                    fe.Msg(string.Format(SharpFELib.Properties.Calc.LinearStatic_ElementInit_Exeption, e.Message));
+                }
             }
 
             public override DGOF DGOFType()

@@ -101,9 +101,8 @@ namespace SharpFELib
 
 
                     //for plane stress
-                    double lvkor = ElasticModulus / (12.0 * (1.0 - Math.Pow(PoissonNumber, 2.0)));
-                    // The plane stress matrix is scaled by E/(12(1-nu^2)) rather than E/(1-nu^2),
-                    // giving one twelfth of the usual plane stress values; nu=1 makes the factor
+                    double lvkor = ElasticModulus / (1.0 - Math.Pow(PoissonNumber, 2.0));
+                    // The plane stress matrix is scaled by E/(1-nu^2); nu=1 makes the factor
                     // infinite.
                     _C_plane_stress_2d = MathNet.Numerics.LinearAlgebra.Double.DenseMatrix.Create(3, 3, 0.0);
 

@@ -27,17 +27,12 @@ namespace SharpFELib.Tests
         [Fact]
         public void Frame2DCantileverUnderLineLoad()
         {
-            FESystem fe = new FESystem();
-            int n1 = fe.AddNode(0, 0, 0);
-            int n2 = fe.AddNode(2, 0, 0);
-            fe.AddElement1D("Frame2D", n1, n2, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0), fe.AddProfile("beam", 0.01, 1e-4, 0, 0));
-            fe.AddBearing(n1, false, false, true, false, true, true);
-            fe.AddLoad(fe.AddLoadCase("q"), LoadType.LineLoad, 1, 1, 0, -5, 0, 0, 0, 0);
+            FESystem fe = Models.Cantilever2D("Frame2D");
 
             Assert.True(fe.CalcLinearStatic());
 
             // q L^4 / 8EI and q L^3 / 6EI with EI = 2e4, support moment q L^2 / 2
-            double[] tip = Models.NodeResult(fe, n2);
+            double[] tip = Models.NodeResult(fe, 2);
             Assert.Equal(-5e-4, tip[1], 10);
             Assert.Equal(-1.0 / 3.0 * 1e-3, tip[2], 10);
             Assert.Equal(10, fe.LoadcaseList[0].Forces[2], 8);

@@ -24,6 +24,22 @@ namespace SharpFELib.Tests
         }
 
         /// <summary>
+        /// A cantilever of the given 2D beam type along x, length 2, E = 2e8, Ix = 1e-4, held at
+        /// x = 0, its free end held in x only, LineLoad Val2 = -5.
+        /// </summary>
+        public static FESystem Cantilever2D(string type)
+        {
+            FESystem fe = new FESystem();
+            int n1 = fe.AddNode(0, 0, 0);
+            int n2 = fe.AddNode(2, 0, 0);
+            fe.AddElement1D(type, n1, n2, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0), fe.AddProfile("beam", 0.01, 1e-4, 0, 0));
+            fe.AddBearing(n1, false, false, true, false, true, true);
+            fe.AddBearing(n2, false, true, true, true, true, true);
+            fe.AddLoad(fe.AddLoadCase("q"), LoadType.LineLoad, 1, 1, 0, -5, 0, 0, 0, 0);
+            return fe;
+        }
+
+        /// <summary>
         /// A simply supported square plate of side 1, n x n elements of the given type (two
         /// triangles a square for 3Plane2D), E = 2e8, nu = 0.3, thickness 0.01, Tz held on the
         /// edge (all rotations too when clamped), SurfaceLoad Val3 = 1 on all elements.
