@@ -2,6 +2,7 @@ namespace SharpFELib
 {
     using MathNet.Numerics.LinearAlgebra;
     using MathNet.Numerics.LinearAlgebra.Double;
+    using MathNet.Numerics.LinearAlgebra.Factorization;
     using System;
     using System.Collections.Generic;
 
@@ -39,12 +40,15 @@ namespace SharpFELib
                 if (!CalcGlobalStiffness())
                     return false;
 
+                // K is factorised once and serves every load case.
+                LU<double> lu = K.LU();
+
                 foreach (LoadCase lc in loadcaseList)
                 {
                     if (!CalcLoadVector(lc))
                         return false;
 
-                    SolveLoadCase(lc);
+                    SolveLoadCase(lc, lu);
                 }
 
                 return true;
@@ -198,9 +202,10 @@ namespace SharpFELib
 
         /// <summary>Löst das Gleichungssystem eines Lastfalls und legt Verschiebungen, Lagerkräfte und Ergebnismatrix ab</summary>
         /// <param name="lc">Lastfall</param>
-        protected void SolveLoadCase(LoadCase lc)
+        /// <param name="lu">Zerlegung der reduzierten Steifigkeitsmatrix K</param>
+        protected void SolveLoadCase(LoadCase lc, LU<double> lu)
         {
-            lc.ResultVect = K.Solve(lc.LoadVect);
+            lc.ResultVect = lu.Solve(lc.LoadVect);
             lc.ResultVect_Complete = DenseVector.Create(totalDgof, 0);
             lc.ResultMatrix = DenseMatrix.Create(usedNodes.Count, dgofPerNode, 0);
 
