@@ -674,15 +674,15 @@ namespace SharpFELib
                     _Ke_Local[3, 3] = 4 * Math.Pow(length, 2);
                     _Ke_Local *= E * Ix / Math.Pow(length, 3);
 
-                    // Each node has rows for transverse (m, -l) and rotation. The 4 x 6 shape ties
-                    // the 4 bending DOFs to the 6 global DOFs, axial included.
+                    // Each node has rows for transverse (-m, l), as in Frame2D, and rotation. The
+                    // 4 x 6 shape ties the 4 bending DOFs to the 6 global DOFs, axial included.
                     _Te = DenseMatrix.Create(4, 6, 0);
-                    _Te[0, 0] = m;
-                    _Te[0, 1] = -l;
+                    _Te[0, 0] = -m;
+                    _Te[0, 1] = l;
                     _Te[1, 2] = 1;
 
-                    _Te[2, 3] = m;
-                    _Te[2, 4] = -l;
+                    _Te[2, 3] = -m;
+                    _Te[2, 4] = l;
                     _Te[3, 5] = 1;
 
                     _TeT = _Te.Transpose();
@@ -711,9 +711,8 @@ namespace SharpFELib
                     vecFe[5] = -Ty * L * L / 3.0;
 
                     if (isSelfWeight) return vecFe;
-                    // _Te maps only the four bending entries, and its transverse axis (m, -l) points
-                    // against the load's local y, so the local vector holds those entries negated.
-                    return _TeT * DenseVector.OfArray(new double[] { -vecFe[1], -vecFe[2], -vecFe[4], -vecFe[5] });
+                    // _Te maps only the four bending entries.
+                    return _TeT * DenseVector.OfArray(new double[] { vecFe[1], vecFe[2], vecFe[4], vecFe[5] });
                 }
                 catch (Exception x)
                 {

@@ -55,7 +55,13 @@ namespace SharpFELib.Tests
         [Fact]
         public void Beam2DCantileverBendsLikeFrame2D()
         {
-            Assert.Equal(-5e-4, TipOf(Models.Cantilever2D("Beam2D"), 2, 1), 10);
+            // q L^3 / 6EI turns the tip clockwise; the self weight 78.5 * 0.01 gives w L^4 / 8EI.
+            FESystem fe = Models.Cantilever2D("Beam2D");
+            fe.AddLoad(fe.AddLoadCase("g"), LoadType.SelfWeight, 0, 0, 0, -1, 0, 0, 0, 0);
+
+            Assert.Equal(-5e-4, TipOf(fe, 2, 1), 10);
+            Assert.Equal(-1.0 / 3000, Models.NodeResult(fe, 2)[2], 10);
+            Assert.Equal(-7.85e-5, Models.NodeResult(fe, 2, 1)[1], 12);
         }
 
         [Fact]

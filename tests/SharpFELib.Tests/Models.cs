@@ -77,12 +77,12 @@ namespace SharpFELib.Tests
             return fe;
         }
 
-        /// <summary>The values of one node in the complete result vector of the first load case.</summary>
-        public static double[] NodeResult(FESystem fe, int node)
+        /// <summary>The values of one node in the complete result vector of a load case, the first by default.</summary>
+        public static double[] NodeResult(FESystem fe, int node, int loadcase = 0)
         {
             int first = fe.UsedNodes.IndexOf(node) * fe.DgofPerNode;
             double[] values = new double[fe.DgofPerNode];
-            for (int d = 0; d < values.Length; d++) values[d] = fe.LoadcaseList[0].ResultVect_Complete[first + d];
+            for (int d = 0; d < values.Length; d++) values[d] = fe.LoadcaseList[loadcase].ResultVect_Complete[first + d];
             return values;
         }
     }
