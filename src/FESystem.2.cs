@@ -320,7 +320,13 @@ namespace SharpFELib
                 Parallel.ForEach(elementList, ele => ele.CalcHitbox());
 
                 Msg("");
-                Msg(Properties.SystemCheck.SystemInfo);
+                Msg(string.Format(Properties.SystemCheck.SystemInfo,
+                    elementList.Count(e => e.CalcElement.CoordSystem() == ElementCoordSystem.Coord2D),
+                    elementList.Count(e => e.CalcElement.CoordSystem() == ElementCoordSystem.Coord3D),
+                    usedNodes.Count, profileList.Count, materialList.Count, loadcaseList.Count,
+                    elementList.Count(e => e is Element1D), elementList.Count(e => e is Element2D),
+                    loadList.Count(l => l.LType == LoadType.NodeLoad), loadList.Count(l => l.LType != LoadType.NodeLoad),
+                    bearingList.Count, couplingList.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoNodes, usedNodes.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoMaterials, materialList.Count));
                 Msg(string.Format(Properties.SystemCheck.SystemInfoProfiles, profileList.Count));

@@ -26,6 +26,8 @@ namespace SharpFELib.Tests
             Assert.Contains("Bearings:  2", messages);
             Assert.Contains("1D Elements: 1  2D Elements:  0", messages);
             Assert.Contains("NodeLoads: 1   Element Loads:  0", messages);
+            Assert.Contains(messages, m => m.StartsWith("2D/3D                        1/0\nNodes                           2\n"));
+            Assert.DoesNotContain(messages, m => m.Contains("{"));
         }
 
         [Theory]
