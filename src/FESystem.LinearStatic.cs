@@ -166,15 +166,7 @@ namespace SharpFELib
         {
             // Each DOF of the layout takes the component it names, in the layout's order.
             double[] values = new double[] { tx, ty, tz, rx, ry, rz };
-            int[] components;
-
-            if (dgofType == DGOF.DGOF2_TxTy) components = new int[] { 0, 1 };
-            else if (dgofType == DGOF.DGOF2_TyRx) components = new int[] { 1, 3 };
-            else if (dgofType == DGOF.DGOF3_TxTyRx) components = new int[] { 0, 1, 3 };
-            else if (dgofType == DGOF.DGOF3_TxTyTz) components = new int[] { 0, 1, 2 };
-            else if (dgofType == DGOF.DGOF3_TzRxRy) components = new int[] { 2, 3, 4 };
-            else if (dgofType == DGOF.DGOF4_TxTyRxRy) components = new int[] { 0, 1, 3, 4 };
-            else components = new int[] { 0, 1, 2, 3, 4, 5 };
+            int[] components = DgofComponents();
 
             List<int> dgofList = nodeList[nodeIndex[node]].DgofList;
             int first = usedNodes.IndexOf(node) * dgofPerNode;

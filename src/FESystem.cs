@@ -726,16 +726,21 @@ namespace SharpFELib
         /// <param name="node2">Betrachteter Knoten, welcher eine Kopplung mit bearbeitungspartner hat</param>
         /// <param name="dgof">lokaler Freiheitsgrad des betrachteten Knotens</param>
         /// <param name="globalDgof">Referenz der globalen Freiheitsgrad-Nummer, die einem bereits gekoppelten Freiheitsgrad zugeordnet ist</param>
+        /// <param name="visited">Knoten, die diese Suche schon durchlaufen hat</param>
         /// <returns>Falls Kopplung besteht: TRUE</returns>
-        protected bool IsCoupled(int node, int node2, int dgof, ref int globalDgof)
+        protected bool IsCoupled(int node, int node2, int dgof, ref int globalDgof, List<int> visited = null)
         {
             // This searches the coupling group of node for a partner that is already numbered and
             // coupled in the requested direction. It returns true with that partner's global
             // number in globalDgof. node2 is the node this call was reached from and is skipped so
-            // the recursion does not walk straight back. Any exception, including node being in no
-            // group, yields false.
+            // the recursion does not walk straight back; nodes in visited are skipped as well, so
+            // a closed loop of couplings ends. Any exception, including node being in no group,
+            // yields false.
             try
             {
+                visited = visited ?? new List<int>();
+                visited.Add(node);
+
                 List<int> coupleGroup = null;
 
                 // passende Gruppe von gekoppelten Knoten suchen
@@ -757,6 +762,7 @@ namespace SharpFELib
                 {
                     if (coupleGroup[i] == node) continue;
                     if (coupleGroup[i] == node2) continue;
+                    if (visited.Contains(coupleGroup[i])) continue;
 
                     // Couplings are indexed under "first.second" keys in either order, so both
                     // spellings are tried.
@@ -1015,12 +1021,13 @@ namespace SharpFELib
                     }
                     else
                     {
-                        // The first unprocessed partner ends the search, whatever the recursive
-                        // call returns. Later partners in the sorted list are not tried after
-                        // that. A chain longer than two is guarded only by skipping the caller
-                        // node, so a closed loop of couplings can recurse until the catch returns
-                        // false.
-                        return IsCoupled(nc.Node1, node, dgof, ref globalDgof); // ruft sich selber auf, um die Kopplung kommend von Knoten nc.Node2 durchzuziehen
+                        // An unprocessed partner passes the search on only in the directions its
+                        // coupling ties. If that search finds nothing, the later partners are
+                        // tried.
+                        bool[] ties = new bool[] { nc.Tx, nc.Ty, nc.Tz, nc.Rx, nc.Ry, nc.Rz };
+
+                        if (ties[DgofComponents()[dgof - 1]] && IsCoupled(nc.Node1, node, dgof, ref globalDgof, visited)) // ruft sich selber auf, um die Kopplung kommend von Knoten nc.Node2 durchzuziehen
+                            return true;
                     }
                 }
 
@@ -1030,6 +1037,18 @@ namespace SharpFELib
             {
                 return false;
             }
+        }
+
+        /// <summary>The components Tx, Ty, Tz, Rx, Ry, Rz (0 to 5) of the system's DOF layout, in its order</summary>
+        protected int[] DgofComponents()
+        {
+            if (dgofType == DGOF.DGOF2_TxTy) return new int[] { 0, 1 };
+            if (dgofType == DGOF.DGOF2_TyRx) return new int[] { 1, 3 };
+            if (dgofType == DGOF.DGOF3_TxTyRx) return new int[] { 0, 1, 3 };
+            if (dgofType == DGOF.DGOF3_TxTyTz) return new int[] { 0, 1, 2 };
+            if (dgofType == DGOF.DGOF3_TzRxRy) return new int[] { 2, 3, 4 };
+            if (dgofType == DGOF.DGOF4_TxTyRxRy) return new int[] { 0, 1, 3, 4 };
+            return new int[] { 0, 1, 2, 3, 4, 5 };
         }
 
         /// <summary>Vergleichsmethode für Kopplungspaare</summary>

@@ -95,6 +95,35 @@ namespace SharpFELib.Tests
             Assert.Equal(8, fe.TotalDgof);
         }
 
+        [Theory]
+        // 2 ties x to 3 and 3 ties y to 1: 2 keeps its own y.
+        [InlineData(new[] { 1, 3, 0, 1, 2, 3, 1, 0 }, new[] { 3, 4 })]
+        // 2 ties x to 1 and y only to the closed loop 2-3-4, which reaches no numbered node.
+        [InlineData(new[] { 1, 2, 1, 0, 2, 3, 1, 1, 3, 4, 1, 1, 4, 2, 1, 1 }, new[] { 1, 3 })]
+        // 3 leads nowhere, 4 leads on to 1.
+        [InlineData(new[] { 2, 3, 1, 1, 2, 4, 1, 1, 4, 1, 1, 1 }, new[] { 1, 2 })]
+        public void CouplingChainsTieOnlyTheDirectionsTheirCouplingsTie(int[] couplings, int[] node2Dofs)
+        {
+            // Nodes 1 to 4 lie on each other, each with a bar to the held node 5. Each group of
+            // four numbers is a coupling: two nodes, x tied, y tied.
+            FESystem fe = new FESystem();
+            int mat = fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0);
+            int prof = fe.AddProfile("bar", 0.01, 0, 0, 0);
+            for (int n = 1; n <= 4; n++) fe.AddNode(0, 0, 0);
+            fe.AddNode(1, 0, 0);
+            for (int n = 1; n <= 4; n++) fe.AddElement1D("Truss2D", n, 5, mat, prof);
+            fe.AddBearing(5, false, false, false, false, false, false);
+            fe.AddLoadCase("lc");
+            for (int c = 0; c < couplings.Length; c += 4)
+                fe.AddCoupling(couplings[c], couplings[c + 1], couplings[c + 2] == 1, couplings[c + 3] == 1, false, false, false, false);
+
+            fe.Check();
+
+            Assert.Equal(SystemStatus.Ok, fe.Status);
+            Assert.Equal(new List<int> { 1, 2 }, fe.NodeList[0].DgofList);
+            Assert.Equal(new List<int>(node2Dofs), fe.NodeList[1].DgofList);
+        }
+
         [Fact]
         public void TryAddNodeReusesNodesWithinToleranceAndTryAddBearingUpdates()
         {
