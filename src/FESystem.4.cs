@@ -330,30 +330,18 @@ namespace SharpFELib
             {
                 try
                 {
-                    // Like Frame3D, this gives a 12-entry vector while the stiffness is 6 x 6; the
-                    // isSelfWeight false path also depends on _TeT, which this Init never sets
-                    // here.
+                    // Each node takes half the length times the load per metre in Tz, the first
+                    // of its Tz, Rx, Ry entries. Like the stiffness, the load is not transformed.
                     var L = length / 2.0; //Eleman boyunun yarısı
-                    var vecFe = DenseVector.Create(12, 0);
-                    vecFe[0] = Tx * L;
-                    vecFe[1] = Ty * L;
-                    vecFe[2] = Tz * L;
-                    vecFe[3] = Ty * Math.Pow(L, 2) / 3;
-                    vecFe[4] = Ty * Math.Pow(L, 2) / 3;
-                    vecFe[5] = Ty * Math.Pow(L, 2) / 3;
-                    vecFe[6] = Tx * L;
-                    vecFe[7] = Ty * L;
-                    vecFe[8] = Tz * L;
-                    vecFe[9] = -Ty * Math.Pow(L, 2) / 3;
-                    vecFe[10] = -Ty * Math.Pow(L, 2) / 3;
-                    vecFe[11] = -Ty * Math.Pow(L, 2) / 3;
+                    var vecFe = DenseVector.Create(6, 0);
+                    vecFe[0] = Tz * L;
+                    vecFe[3] = Tz * L;
 
-                    if (isSelfWeight) return vecFe;
-                    return _TeT * vecFe;
+                    return vecFe;
                 }
                 catch (Exception x)
                 {
-                    return DenseVector.Create(12, 0);
+                    return DenseVector.Create(6, 0);
                 }
             }
         }

@@ -65,6 +65,20 @@ namespace SharpFELib.Tests
         }
 
         [Fact]
+        public void SpringTakesHalfItsLineLoadAtEachNode()
+        {
+            // The spring's Tz stiffness is E = 2e8, the free node takes -5 * 2 / 2.
+            FESystem fe = new FESystem();
+            fe.AddNode(0, 0, 0);
+            fe.AddNode(2, 0, 0);
+            fe.AddElement1D("Spring_TzRxRy", 1, 2, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0), fe.AddProfile("spring", 0.01, 1e-4, 1e-4, 0));
+            fe.AddBearing(1, false, false, false, false, false, false);
+            fe.AddLoad(fe.AddLoadCase("q"), LoadType.LineLoad, 1, 1, 0, 0, -5, 0, 0, 0);
+
+            Assert.Equal(-2.5e-8, TipOf(fe, 2, 0), 15);
+        }
+
+        [Fact]
         public void Frame3DCantileverBendsAboutBothAxes()
         {
             // q L^4 / 8EI: EIz = 6e4 for y, EIy = 4e4 for z; the free end holds only Rx.
