@@ -68,10 +68,9 @@ namespace SharpFELib
             {
                 try
                 {
-                    // _G carries the 5/6 shear correction factor, so it is E * 5/6 / (2(1+nu)),
-                    // not the plain shear modulus; with E=210000 and nu=0.3 it gives about 67308,
-                    // not 80769. Every shear diagonal below inherits that factor.
-                    _G = ElasticModulus * (5.0 / 6.0) / (2.0 * (1.0 + PoissonNumber));
+                    // _G is the shear modulus E / (2(1+nu)); with E=210000 and nu=0.3 it is about
+                    // 80769. The plate shear correction factor is applied in Get_Shear_2d.
+                    _G = ElasticModulus / (2.0 * (1.0 + PoissonNumber));
 
                     //3d
                     c11 = (ElasticModulus * (1.0 - PoissonNumber)) / ((1.0 - 2.0 * PoissonNumber) * (1.0 + PoissonNumber));

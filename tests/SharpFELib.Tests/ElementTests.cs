@@ -134,6 +134,27 @@ namespace SharpFELib.Tests
             Assert.Equal(expected, Models.NodeResult(fe, 6)[0], 15);
         }
 
+        [Fact]
+        public void PlaneStrainSquareShearsByG()
+        {
+            // A unit square held at the bottom and in y at the top, 0.5 in x on each top node:
+            // pure shear, u = F / G with G = E / (2 (1 + nu)).
+            FESystem fe = new FESystem();
+            fe.AddNode(0, 0, 0);
+            fe.AddNode(1, 0, 0);
+            fe.AddNode(1, 1, 0);
+            fe.AddNode(0, 1, 0);
+            fe.AddElement2D("4KirchhoffPlate3D", 1, 2, 3, 4, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0), fe.AddProfile("sheet", 0.01, 0, 0, 0));
+            fe.AddBearing(1, false, false, true, true, true, true);
+            fe.AddBearing(2, false, false, true, true, true, true);
+            fe.AddBearing(3, true, false, true, true, true, true);
+            fe.AddBearing(4, true, false, true, true, true, true);
+            fe.AddLoad(fe.AddLoadCase("F"), LoadType.NodeLoad, 3, 4, 0.5, 0, 0, 0, 0, 0);
+
+            Assert.Equal(1.3e-8, TipOf(fe, 3, 0), 15);
+            Assert.Equal(1.3e-8, Models.NodeResult(fe, 4)[0], 15);
+        }
+
         [Theory]
         [InlineData(false, 0.00406)]
         [InlineData(true, 0.00126)]
