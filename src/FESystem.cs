@@ -27,9 +27,9 @@ namespace SharpFELib
                 // Coordinates and results use the invariant culture so decimals are always written
                 // with a dot, as VTK readers expect, whatever the machine's regional settings.
                 CultureInfo culture = CultureInfo.InvariantCulture;
-                // The file is overwritten, not appended to. If an exception occurs before Close,
-                // the writer is not closed here.
-                TextWriter writer = new StreamWriter(fileName, false);
+                // The file is overwritten, not appended to. The writer is closed on leaving, an
+                // exception included.
+                using TextWriter writer = new StreamWriter(fileName, false);
                 writer.WriteLine("# vtk DataFile Version 2.0");
                 writer.WriteLine("SharpFELib export");
                 writer.WriteLine("ASCII");
@@ -45,11 +45,11 @@ namespace SharpFELib
                     writer.WriteLine(string.Format(culture, "{0} {1} {2}", node.X, node.Y, node.Z));
                 }
 
-                // The size field counts every integer in the CELLS block: each quad line holds a
-                // leading count of 4 plus four point ids, so 5 per element. For example, 10
-                // elements give "CELLS 10 50". Only Element2D entries are written below, so the
-                // header counts match the data only when every element is an Element2D.
-                writer.WriteLine(string.Format("CELLS {0} {1}", ElementList.Count, ElementList.Count * 5));
+                // The size field counts every integer in the CELLS block: each line holds its
+                // number of point ids and the ids, so 5 for a quad and 4 for a triangle. For
+                // example, 10 quads give "CELLS 10 50". Only Element2D entries are written below.
+                List<Element2D> cells = ElementList.OfType<Element2D>().ToList();
+                writer.WriteLine(string.Format("CELLS {0} {1}", cells.Count, cells.Sum(c => c.CalcElement.NumberOfNodes() + 1)));
 
                 foreach (BaseElement e in ElementList)
                 {
@@ -58,22 +58,25 @@ namespace SharpFELib
                         Element2D el = e as Element2D;
                         // Node numbers in this library start at 1, while VTK point ids start at 0,
                         // hence the minus one. Element nodes 1, 2, 5, 4 become point ids 0, 1, 4,
-                        // 3.
-                        writer.WriteLine(string.Format(culture, "4 {0} {1} {2} {3}", el.Node1Number - 1, el.Node2Number - 1, el.Node3Number - 1, el.Node4Number - 1));
+                        // 3. A three-node element writes its first three.
+                        if (el.CalcElement.NumberOfNodes() == 3)
+                            writer.WriteLine(string.Format(culture, "3 {0} {1} {2}", el.Node1Number - 1, el.Node2Number - 1, el.Node3Number - 1));
+                        else
+                            writer.WriteLine(string.Format(culture, "4 {0} {1} {2} {3}", el.Node1Number - 1, el.Node2Number - 1, el.Node3Number - 1, el.Node4Number - 1));
                     }
                 }
 
                 // This writes one cell type per cell, in the same order and with the same
                 // Element2D filter as the CELLS block, so the two loops must stay in step.
-                writer.WriteLine(string.Format("CELL_TYPES {0}", ElementList.Count));
+                writer.WriteLine(string.Format("CELL_TYPES {0}", cells.Count));
 
                 foreach (BaseElement e in ElementList)
                 {
                     if (e is Element2D)
                     {
-                        // 9 is the VTK_QUAD cell type, matching the four-node connectivity written
-                        // above.
-                        writer.WriteLine("9");
+                        // 9 is the VTK_QUAD cell type and 5 VTK_TRIANGLE, matching the
+                        // connectivity written above.
+                        writer.WriteLine(((Element2D)e).CalcElement.NumberOfNodes() == 3 ? "5" : "9");
                     }
                 }
 
@@ -114,7 +117,7 @@ namespace SharpFELib
         {
             try
             {
-                TextWriter writer = new StreamWriter(fileName, false);
+                using TextWriter writer = new StreamWriter(fileName, false);
 
                 writer.WriteLine("# material");
 

@@ -36,6 +36,15 @@ namespace SharpFELib.Tests
             Assert.True(w > 0);
 
             Assert.False(fe.SaveVtk(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "plate.vtk")));
+
+            // Two triangles are written as such, and a spring beside them is no cell.
+            fe = Models.SquarePlate("3Plane2D", 1);
+            fe.AddElement1D("Spring_TzRxRy", 1, 4, 1, 1);
+            Assert.True(fe.CalcLinearStatic());
+            Assert.True(fe.SaveVtk(file));
+            lines = File.ReadAllLines(file);
+            File.Delete(file);
+            Assert.Equal(new[] { "CELLS 2 8", "3 0 1 3", "3 0 3 2", "CELL_TYPES 2", "5", "5", "POINT_DATA 4" }, lines[9..16]);
         }
 
         [Fact]
