@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace SharpFELib
 {
@@ -24,9 +25,9 @@ namespace SharpFELib
                 newEle.ProfileId = profId;
                 newEle.Node1Number = node1;
                 newEle.Node2Number = node2;
-                // Elements of both kinds share one list, so this Count + 1 numbering runs across
-                // line and area elements.
-                newEle.ElementNumber = elementList.Count + 1;
+                // Elements of both kinds share one list, so this numbering, one above the highest
+                // number in the list, runs across line and area elements.
+                newEle.ElementNumber = elementList.Count == 0 ? 1 : elementList.Max(e => e.ElementNumber) + 1;
 
                 elementList.Add(newEle);
 
@@ -95,7 +96,7 @@ namespace SharpFELib
                 newEle.Node4Number = node4;
                 // A triangle can be stored with node4 unused; the 3-node base class reads only the
                 // first three nodes.
-                newEle.ElementNumber = elementList.Count + 1;
+                newEle.ElementNumber = elementList.Count == 0 ? 1 : elementList.Max(e => e.ElementNumber) + 1;
 
                 elementList.Add(newEle);
 

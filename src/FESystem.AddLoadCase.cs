@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace SharpFELib
 {
@@ -16,8 +17,9 @@ namespace SharpFELib
                 LoadCase newLc = new LoadCase(this);
 
                 newLc.Description = desc;
-                // The id is Count + 1 and may clash with load cases added under explicit ids.
-                newLc.Id = loadcaseList.Count + 1;
+                // The id is one above the highest id in the list, so it does not clash with load
+                // cases added under explicit ids.
+                newLc.Id = loadcaseList.Count == 0 ? 1 : loadcaseList.Max(l => l.Id) + 1;
 
                 loadcaseList.Add(newLc);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace SharpFELib
 {
@@ -24,9 +25,9 @@ namespace SharpFELib
                 newMat.PoissonNumber = poissonNumber;
                 newMat.WeightDensity = weightDens;
                 newMat.AlphaT = alphaT;
-                // The id is Count + 1; with ids from the explicit overload it may collide, for
-                // example ids 1 and 3 given, then Count + 1 = 3 again.
-                newMat.MaterialId = materialList.Count + 1;
+                // The id is one above the highest id in the list, so it does not repeat one given
+                // through the explicit overload: ids 1 and 3 given, the next is 4.
+                newMat.MaterialId = materialList.Count == 0 ? 1 : materialList.Max(m => m.MaterialId) + 1;
 
                 materialList.Add(newMat);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace SharpFELib
 {
@@ -24,8 +25,9 @@ namespace SharpFELib
                 newProf.Ix = ix;
                 newProf.Iy = iy;
                 newProf.Iz = iz;
-                // The id is Count + 1 and can clash with profiles added under explicit ids.
-                newProf.ProfileId = profileList.Count + 1;
+                // The id is one above the highest id in the list, so it does not clash with
+                // profiles added under explicit ids.
+                newProf.ProfileId = profileList.Count == 0 ? 1 : profileList.Max(p => p.ProfileId) + 1;
 
                 profileList.Add(newProf);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace SharpFELib
 {
@@ -37,9 +38,9 @@ namespace SharpFELib
                 newNode.X = x;
                 newNode.Y = y;
                 newNode.Z = z;
-                // The number is Count + 1, so after nodes were added with explicit numbers it can
-                // repeat a number already in the list.
-                newNode.NodeNumber = nodeList.Count + 1;
+                // The number is one above the highest number in the list, so it does not repeat a
+                // number given explicitly.
+                newNode.NodeNumber = nodeList.Count == 0 ? 1 : nodeList.Max(n => n.NodeNumber) + 1;
                 nodeList.Add(newNode);
                 return newNode.NodeNumber;
             }

@@ -1376,16 +1376,16 @@ namespace SharpFELib
         /// <returns>Knotennummer des erstellten Knotens</returns>
         public int AddNode(double x, double y, double z)
         {
-            // Numbers are assigned as count + 1, so they stay 1-based and gap-free only while
-            // nodes are appended solely through these methods and never removed. No lookup in
-            // nodeIndex is added here. Returns -1 on failure.
+            // Numbers are one above the highest number in the list, 1 for the first node, so they
+            // do not repeat a number given explicitly. No lookup in nodeIndex is added here.
+            // Returns -1 on failure.
             try
             {
                 Node newNode = new Node(this);
                 newNode.X = x;
                 newNode.Y = y;
                 newNode.Z = z;
-                newNode.NodeNumber = nodeList.Count + 1;
+                newNode.NodeNumber = nodeList.Count == 0 ? 1 : nodeList.Max(n => n.NodeNumber) + 1;
 
                 nodeList.Add(newNode);
 
@@ -1420,7 +1420,7 @@ namespace SharpFELib
                 newNode.X = x;
                 newNode.Y = y;
                 newNode.Z = z;
-                newNode.NodeNumber = nodeList.Count + 1;
+                newNode.NodeNumber = nodeList.Count == 0 ? 1 : nodeList.Max(n => n.NodeNumber) + 1;
 
                 nodeList.Add(newNode);
 

@@ -125,6 +125,32 @@ namespace SharpFELib.Tests
         }
 
         [Fact]
+        public void NumbersGivenByTheLibraryFollowTheHighestNumberInUse()
+        {
+            // One of each is added under number 2, so Count + 1 would give 2 again.
+            FESystem fe = new FESystem();
+            fe.AddNode(2, 0, 0, 0);
+            fe.AddMaterial(2, "steel", 2e8, 0.3, 78.5, 0);
+            fe.AddProfile(2, "bar", 0.01, 0, 0, 0);
+            fe.AddLoadCase(2, "lc");
+            fe.AddElement1D(2, "Truss2D", 2, 3, 2, 2);
+
+            Assert.Equal(3, fe.AddNode(2, 0, 0));
+            Assert.Equal(4, fe.TryAddNode(4, 0, 0, 0.01));
+            Assert.Equal(5, fe.TryAddNode(6, 0, 0));
+            Assert.Equal(3, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0));
+            Assert.Equal(3, fe.AddProfile("bar", 0.01, 0, 0, 0));
+            Assert.Equal(3, fe.AddLoadCase("lc"));
+            Assert.Equal(3, fe.AddElement1D("Truss2D", 3, 4, 3, 3));
+            Assert.Equal(4, fe.AddElement1D("Truss2D", 4, 5, 3, 3));
+
+            fe.AddBearing(2, false, false, false, false, false, false);
+            fe.Check();
+
+            Assert.Equal(SystemStatus.Ok, fe.Status);
+        }
+
+        [Fact]
         public void TryAddNodeReusesNodesWithinToleranceAndTryAddBearingUpdates()
         {
             FESystem fe = new FESystem();
