@@ -40,8 +40,7 @@ namespace SharpFELib
 
                 foreach (Node node in NodeList)
                 {
-                    // The position of a node in NodeList becomes its 0-based VTK point id, so the
-                    // connectivity below depends on NodeList order matching node numbers.
+                    // The position of a node in NodeList becomes its 0-based VTK point id.
                     writer.WriteLine(string.Format(culture, "{0} {1} {2}", node.X, node.Y, node.Z));
                 }
 
@@ -56,13 +55,13 @@ namespace SharpFELib
                     if (e is Element2D)
                     {
                         Element2D el = e as Element2D;
-                        // Node numbers in this library start at 1, while VTK point ids start at 0,
-                        // hence the minus one. Element nodes 1, 2, 5, 4 become point ids 0, 1, 4,
-                        // 3. A three-node element writes its first three.
+                        // A node's VTK point id is its position in NodeList, which nodeIndex
+                        // gives. With nodes numbered 1, 2, 3, ... in order, element nodes 1, 2, 5, 4
+                        // become point ids 0, 1, 4, 3. A three-node element writes its first three.
                         if (el.CalcElement.NumberOfNodes() == 3)
-                            writer.WriteLine(string.Format(culture, "3 {0} {1} {2}", el.Node1Number - 1, el.Node2Number - 1, el.Node3Number - 1));
+                            writer.WriteLine(string.Format(culture, "3 {0} {1} {2}", nodeIndex[el.Node1Number], nodeIndex[el.Node2Number], nodeIndex[el.Node3Number]));
                         else
-                            writer.WriteLine(string.Format(culture, "4 {0} {1} {2} {3}", el.Node1Number - 1, el.Node2Number - 1, el.Node3Number - 1, el.Node4Number - 1));
+                            writer.WriteLine(string.Format(culture, "4 {0} {1} {2} {3}", nodeIndex[el.Node1Number], nodeIndex[el.Node2Number], nodeIndex[el.Node3Number], nodeIndex[el.Node4Number]));
                     }
                 }
 
@@ -87,15 +86,14 @@ namespace SharpFELib
                 // point.
                 writer.WriteLine(string.Format("defo 3 {0} float", NodeList.Count));
 
-                // Rows of the first load case's ResultMatrix are taken to line up one-to-one with
-                // NodeList. Columns 0 to 2 are written as the three components, so the matrix
-                // needs at least three columns.
-                for (int i = 0; i < loadcaseList[0].ResultMatrix.RowCount; i++)
+                // The first load case's ResultMatrix holds a row a used node, in UsedNodes order;
+                // a node that no element uses is written as not moved. Columns 0 to 2 are written
+                // as the three components, so the matrix needs at least three columns.
+                Matrix<double> r = loadcaseList[0].ResultMatrix;
+                foreach (Node node in NodeList)
                 {
-                    writer.WriteLine(string.Format(culture, "{0} {1} {2}",
-                        loadcaseList[0].ResultMatrix[i, 0],
-                        loadcaseList[0].ResultMatrix[i, 1],
-                        loadcaseList[0].ResultMatrix[i, 2]));
+                    int i = usedNodes.IndexOf(node.NodeNumber);
+                    writer.WriteLine(i < 0 ? "0 0 0" : string.Format(culture, "{0} {1} {2}", r[i, 0], r[i, 1], r[i, 2]));
                 }
 
                 writer.Close();

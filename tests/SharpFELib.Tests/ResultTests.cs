@@ -45,6 +45,25 @@ namespace SharpFELib.Tests
             lines = File.ReadAllLines(file);
             File.Delete(file);
             Assert.Equal(new[] { "CELLS 2 8", "3 0 1 3", "3 0 3 2", "CELL_TYPES 2", "5", "5", "POINT_DATA 4" }, lines[9..16]);
+
+            // Nodes 11 to 14 after node 99, which no element uses: point ids are places in
+            // NodeList, and node 99 is written as not moved.
+            fe = new FESystem();
+            fe.AddNode(99, 5, 5, 0);
+            for (int n = 0; n < 4; n++)
+            {
+                fe.AddNode(11 + n, n % 2, n / 2, 0);
+                fe.AddBearing(11 + n, true, true, false, n > 0, n > 0, true);
+            }
+            fe.AddElement2D("4KirchhoffPlate2D", 11, 12, 14, 13, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0), fe.AddProfile("plate", 0.01, 0, 0, 0));
+            fe.AddLoad(fe.AddLoadCase("p"), LoadType.SurfaceLoad, 1, 1, 0, 0, 1, 0, 0, 0);
+            Assert.True(fe.CalcLinearStatic());
+            Assert.True(fe.SaveVtk(file));
+            lines = File.ReadAllLines(file);
+            File.Delete(file);
+            Assert.Equal("4 1 2 4 3", lines[11]);
+            Assert.Equal("0 0 0", lines[17]);
+            Assert.Equal(22, lines.Length);
         }
 
         [Fact]
