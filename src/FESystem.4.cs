@@ -232,6 +232,10 @@ namespace SharpFELib
             {
                 try
                 {
+                    // Self weight is given in global axes. Turned into local ones, it takes the
+                    // path of the other loads.
+                    if (isSelfWeight) return Fe(l * Tx + m * Ty, -m * Tx + l * Ty, Tz, Rx, Ry, Rz);
+
                     // L is half the element length. The end forces are w*L each, for a total of
                     // w*length, and the end moments are w*L^2/3, which equals w*length^2/12.
                     var L = length / 2.0; //Eleman boyunun yarısı
@@ -243,9 +247,7 @@ namespace SharpFELib
                     vecFe[4] = Ty * L;
                     vecFe[5] = -Ty * L * L / 3.0;
 
-                    // Self weight is returned as it is, with no rotation. Other loads are given in
-                    // local axes and rotated to global by T^T.
-                    if (isSelfWeight) return vecFe;
+                    // The loads are given in local axes and rotated to global by T^T.
                     return _TeT * vecFe;
                 }
                 catch (Exception x)
@@ -515,6 +517,14 @@ namespace SharpFELib
             {
                 try
                 {
+                    // Self weight is given in global axes. Turned into local ones by the rotation
+                    // block of _Te, it takes the path of the other loads.
+                    if (isSelfWeight)
+                    {
+                        Vector<double> q = _Te.SubMatrix(0, 3, 0, 3) * DenseVector.OfArray(new double[] { Tx, Ty, Tz });
+                        return Fe(q[0], q[1], q[2], Rx, Ry, Rz);
+                    }
+
                     // The end moments use the same half-length formula as Frame2D: torsion (3, 9)
                     // takes none, 4 and 10 take Tz's with the signs of the Iy terms of _Ke_Local,
                     // 5 and 11 take Ty's.
@@ -531,7 +541,6 @@ namespace SharpFELib
                     vecFe[10] = Tz * Math.Pow(L, 2) / 3;
                     vecFe[11] = -Ty * Math.Pow(L, 2) / 3;
 
-                    if (isSelfWeight) return vecFe;
                     return _TeT * vecFe;
                 }
                 catch (Exception x)
@@ -698,7 +707,14 @@ namespace SharpFELib
                     vecFe[4] = Ty * L;
                     vecFe[5] = -Ty * L * L / 3.0;
 
-                    if (isSelfWeight) return vecFe;
+                    if (isSelfWeight)
+                    {
+                        // Self weight is given in global axes, so the end moments take its part
+                        // across the member.
+                        vecFe[2] = (l * Ty - m * Tx) * L * L / 3.0;
+                        vecFe[5] = -vecFe[2];
+                        return vecFe;
+                    }
                     // _Te maps only the four bending entries.
                     return _TeT * DenseVector.OfArray(new double[] { vecFe[1], vecFe[2], vecFe[4], vecFe[5] });
                 }

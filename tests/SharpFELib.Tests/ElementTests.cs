@@ -78,6 +78,28 @@ namespace SharpFELib.Tests
             Assert.Equal(-2.5e-8, TipOf(fe, 2, 0), 15);
         }
 
+        [Theory]
+        [InlineData("Beam2D")]
+        [InlineData("Frame2D")]
+        [InlineData("Frame3D")]
+        public void ColumnsSelfWeightDoesNotBendThem(string type)
+        {
+            // A column 2 high, held at its foot and in y (and Frame3D's torsion) at its head:
+            // the weight 78.5 * 0.01 * 2 runs down its axis into the two supports.
+            FESystem fe = new FESystem();
+            fe.AddNode(0, 0, 0);
+            fe.AddNode(0, 2, 0);
+            fe.AddElement1D(type, 1, 2, fe.AddMaterial("steel", 2e8, 0.3, 78.5, 0), fe.AddProfile("beam", 0.01, 1e-4, 2e-4, 3e-4));
+            fe.AddBearing(1, false, false, false, false, false, false);
+            fe.AddBearing(2, true, false, true, true, false, true);
+            fe.AddLoad(fe.AddLoadCase("g"), LoadType.SelfWeight, 0, 0, 0, -1, 0, 0, 0, 0);
+
+            Assert.Equal(0, TipOf(fe, 2, 0), 15);
+            double tx = 0, ty = 0, tz = 0, rx = 0, ry = 0, rz = 0;
+            fe.GetForcesSum(fe.LoadcaseList[0], ref tx, ref ty, ref tz, ref rx, ref ry, ref rz);
+            Assert.Equal(1.57, ty, 12);
+        }
+
         [Fact]
         public void Frame3DCantileverBendsAboutBothAxes()
         {
