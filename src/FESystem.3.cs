@@ -351,6 +351,30 @@ namespace SharpFELib
             public abstract Vector<Double> Fe(Double Tx, Double Ty, Double Tz, Double Rx, Double Ry, Double Rz,Boolean isSelfWeight=false);
 
             /// <summary>
+            /// Bilineare Formfunktionen eines Vierknotenelements an der Stelle xi, eta
+            /// </summary>
+            protected static Vector<double> BilinearN(double xi, double eta)
+            {
+                return DenseVector.OfArray(new double[]
+                {
+                    0.25 * (1 - xi) * (1 - eta), 0.25 * (1 + xi) * (1 - eta),
+                    0.25 * (1 + xi) * (1 + eta), 0.25 * (1 - xi) * (1 + eta)
+                });
+            }
+
+            /// <summary>
+            /// Ableitungen der bilinearen Formfunktionen nach xi (Zeile 0) und eta (Zeile 1)
+            /// </summary>
+            protected static Matrix<double> BilinearDN(double xi, double eta)
+            {
+                return DenseMatrix.OfArray(new double[,]
+                {
+                    { -(1 - eta) / 4, (1 - eta) / 4, (1 + eta) / 4, -(1 + eta) / 4 },
+                    { -(1 - xi) / 4, -(1 + xi) / 4, (1 + xi) / 4, (1 - xi) / 4 }
+                });
+            }
+
+            /// <summary>
             /// Steifigkeit eines Vierknotenelements in seiner Ebene, Gauss-Integration 2x2
             /// </summary>
             /// <param name="xCoords">x-Koordinaten der vier Knoten</param>
@@ -375,25 +399,8 @@ namespace SharpFELib
                     {
                         //xi = gpx[i]
                         //eta = gpy[j]
-                        Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
-
-                        dN[0, 0] = -(1 - gpy[j]) / 4;
-                        dN[0, 1] = (1 - gpy[j]) / 4;
-                        dN[0, 2] = (1 + gpy[j]) / 4;
-                        dN[0, 3] = -(1 + gpy[j]) / 4;
-
-                        dN[1, 0] = -(1 - gpx[i]) / 4;
-                        dN[1, 1] = -(1 + gpx[i]) / 4;
-                        dN[1, 2] = (1 + gpx[i]) / 4;
-                        dN[1, 3] = (1 - gpx[i]) / 4;
-
-                        Matrix<double> J = DenseMatrix.Create(2, 2, 0);
-
-                        J[0, 0] = dN.Row(0) * xCoords;
-                        J[0, 1] = dN.Row(0) * yCoords;
-
-                        J[1, 0] = dN.Row(1) * xCoords;
-                        J[1, 1] = dN.Row(1) * yCoords;
+                        Matrix<double> dN = BilinearDN(gpx[i], gpy[j]);
+                        Matrix<double> J = dN * DenseMatrix.OfColumnVectors(xCoords, yCoords);
 
                         double detJ = J.Determinant();
 

@@ -466,32 +466,8 @@ namespace SharpFELib
                         {
                             //xi = gpx[i]
                             //eta = gpy[j]
-                            Vector<double> N = DenseVector.Create(4, 0);
-
-                            N[0] = 0.25 * (1 - gpx[i]) * (1 - gpy[j]);
-                            N[1] = 0.25 * (1 + gpx[i]) * (1 - gpy[j]);
-                            N[2] = 0.25 * (1 + gpx[i]) * (1 + gpy[j]);
-                            N[3] = 0.25 * (1 - gpx[i]) * (1 + gpy[j]);
-
-                            Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
-
-                            dN[0, 0] = -(1 - gpy[j]) / 4;
-                            dN[0, 1] = (1 - gpy[j]) / 4;
-                            dN[0, 2] = (1 + gpy[j]) / 4;
-                            dN[0, 3] = -(1 + gpy[j]) / 4;
-
-                            dN[1, 0] = -(1 - gpx[i]) / 4;
-                            dN[1, 1] = -(1 + gpx[i]) / 4;
-                            dN[1, 2] = (1 + gpx[i]) / 4;
-                            dN[1, 3] = (1 - gpx[i]) / 4;
-
-                            Matrix<double> J1 = DenseMatrix.Create(2, 2, 0);
-
-                            J1[0, 0] = dN.Row(0) * xCoords;
-                            J1[0, 1] = dN.Row(0) * yCoords;
-
-                            J1[1, 0] = dN.Row(1) * xCoords;
-                            J1[1, 1] = dN.Row(1) * yCoords;
+                            Vector<double> N = BilinearN(gpx[i], gpy[j]);
+                            Matrix<double> J1 = BilinearDN(gpx[i], gpy[j]) * DenseMatrix.OfColumnVectors(xCoords, yCoords);
 
                             double detJ = J1.Determinant();
 
@@ -580,32 +556,8 @@ namespace SharpFELib
                         {
                             //xi = gpx[i]
                             //eta = gpy[j]
-                            Vector<double> N = DenseVector.Create(4, 0);
-
-                            N[0] = 0.25 * (1 - gpx[i]) * (1 - gpy[j]);
-                            N[1] = 0.25 * (1 + gpx[i]) * (1 - gpy[j]);
-                            N[2] = 0.25 * (1 + gpx[i]) * (1 + gpy[j]);
-                            N[3] = 0.25 * (1 - gpx[i]) * (1 + gpy[j]);
-
-                            Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
-
-                            dN[0, 0] = -(1 - gpy[j]) / 4;
-                            dN[0, 1] = (1 - gpy[j]) / 4;
-                            dN[0, 2] = (1 + gpy[j]) / 4;
-                            dN[0, 3] = -(1 + gpy[j]) / 4;
-
-                            dN[1, 0] = -(1 - gpx[i]) / 4;
-                            dN[1, 1] = -(1 + gpx[i]) / 4;
-                            dN[1, 2] = (1 + gpx[i]) / 4;
-                            dN[1, 3] = (1 - gpx[i]) / 4;
-
-                            Matrix<double> J1 = DenseMatrix.Create(2, 2, 0);
-
-                            J1[0, 0] = dN.Row(0) * xCoords;
-                            J1[0, 1] = dN.Row(0) * yCoords;
-
-                            J1[1, 0] = dN.Row(1) * xCoords;
-                            J1[1, 1] = dN.Row(1) * yCoords;
+                            Vector<double> N = BilinearN(gpx[i], gpy[j]);
+                            Matrix<double> J1 = BilinearDN(gpx[i], gpy[j]) * DenseMatrix.OfColumnVectors(xCoords, yCoords);
 
                             double detJ = J1.Determinant();
 
@@ -654,8 +606,6 @@ namespace SharpFELib
 
                     Matrix<double> Db = mat.Get_Bending_2d(prof);
                     Matrix<double> Ds = mat.Get_Shear_2d(prof);
-                    double[] cornerXi = new double[] { -1, 1, 1, -1 };
-                    double[] cornerEta = new double[] { -1, -1, 1, 1 };
 
                     // Bending at 2x2 Gauss points, transverse shear at the one centre point, so
                     // that a thin plate does not lock.
@@ -670,15 +620,8 @@ namespace SharpFELib
                             {
                                 // The bilinear shape functions of the Kirchhoff plate's Fe and
                                 // their derivatives by xi = gp[i] and eta = gp[j].
-                                Vector<double> N = DenseVector.Create(4, 0);
-                                Matrix<double> dN = DenseMatrix.Create(2, 4, 0);
-
-                                for (int k = 0; k < 4; ++k)
-                                {
-                                    N[k] = 0.25 * (1 + cornerXi[k] * gp[i]) * (1 + cornerEta[k] * gp[j]);
-                                    dN[0, k] = 0.25 * cornerXi[k] * (1 + cornerEta[k] * gp[j]);
-                                    dN[1, k] = 0.25 * cornerEta[k] * (1 + cornerXi[k] * gp[i]);
-                                }
+                                Vector<double> N = BilinearN(gp[i], gp[j]);
+                                Matrix<double> dN = BilinearDN(gp[i], gp[j]);
 
                                 Matrix<double> J = dN * DenseMatrix.OfColumnVectors(xCoords, yCoords);
                                 Matrix<double> dNx = J.Inverse() * dN;
